@@ -6,7 +6,6 @@ using System.Windows.Input;
 
 
 using FSCabinCrewCore;
-using TorvevoCore;
 
 namespace FSCabinCrew
 {

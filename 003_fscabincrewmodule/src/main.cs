@@ -52,6 +52,7 @@ namespace fscabincrewmodule
             this.WindowState = FormWindowState.Minimized;
 
             this.Load += new System.EventHandler(this.Form1_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form1_FormClosed);
             this.ResumeLayout(false);
 
         }
@@ -390,6 +391,8 @@ namespace fscabincrewmodule
 
             // add the cancel flight option
             simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "End flight", EVENTS.MENU_END_FLIGHT, (uint)0);
+            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: final approach", EVENTS.MENU_CAPTAIN_ANN_FP, (uint)0);
+            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: turbulence", EVENTS.MENU_CAPTAIN_ANN_TURBULENCE, (uint)0);
             
             started = true;            
         }
@@ -400,6 +403,8 @@ namespace fscabincrewmodule
             started = false;
             // ara eliminem el menu flightsim end
             simconnect.MenuDeleteSubItem(EVENTS.MAIN_MENU, EVENTS.MENU_END_FLIGHT);
+            simconnect.MenuDeleteSubItem(EVENTS.MAIN_MENU, EVENTS.MENU_CAPTAIN_ANN_FP);
+            simconnect.MenuDeleteSubItem(EVENTS.MAIN_MENU, EVENTS.MENU_CAPTAIN_ANN_TURBULENCE);
 
             // create the main fscabincrew menu
             createCrewsMenus();
