@@ -44,12 +44,14 @@ namespace Tests
 
         /// <summary>
         /// Points ALSA's default device at a recorder for this process: each sound played becomes
-        /// its own file in dir (rec.raw, rec.raw.0001, ...), or with a file starting "|" is piped there.
+        /// its own file in dir (rec.raw, rec.raw.0001, ...). Its output then goes to a listener
+        /// that starts after a second, so a sound longer than the pipe holds plays that long.
         /// </summary>
-        public static void Record(string dir, string file)
+        public static void Record(string dir)
         {
             string conf = Path.Combine(dir, "asound.conf");
-            File.WriteAllText(conf, "pcm.!default { type file slave.pcm \"null\" file \"" + file + "\" truncate false format raw }\npcm.null { type null }\n");
+            File.WriteAllText(conf, "pcm.!default { type file slave.pcm \"slow\" file \"" + Path.Combine(dir, "rec.raw") + "\" truncate false format raw }\n"
+                + "pcm.slow { type file slave.pcm \"null\" file \"|sleep 1; cat > /dev/null\" format raw }\npcm.null { type null }\n");
             Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", conf);
         }
 

@@ -8,17 +8,20 @@ namespace Tests
 {
     public class SoundTests
     {
+        // A long sound (one that plays for a second) keeps the queue busy while the rest are queued.
+        const int longSound = 300000;
+
         [Fact]
         public void QueuedFilesAreAllPlayedInOrder()
         {
             string dir = Helpers.TempDir();
-            Helpers.Record(dir, Path.Combine(dir, "rec.raw"));
-            byte[] values = { 0x30, 0x10, 0x20 };
-            foreach (byte value in values)
-                Helpers.WriteWav(Path.Combine(dir, value + ".wav"), value);
+            Helpers.Record(dir);
+            Helpers.WriteWav(Path.Combine(dir, "1.wav"), 0x30, longSound);
+            Helpers.WriteWav(Path.Combine(dir, "2.wav"), 0x10);
+            Helpers.WriteWav(Path.Combine(dir, "3.wav"), 0x20);
             SoundQueue.SoundQueue queue = new SoundQueue.SoundQueue();
-            foreach (byte value in values)
-                queue.enQueue(Path.Combine(dir, value + ".wav"));
+            for (int i = 1; i <= 3; i++)
+                queue.enQueue(Path.Combine(dir, i + ".wav"));
             Assert.Equal(new byte[] { 0x30, 0x10, 0x20 }, Helpers.Played(dir, 3));
         }
 
@@ -26,29 +29,27 @@ namespace Tests
         public void CancelAllStopsTheRest()
         {
             string dir = Helpers.TempDir();
-            string recording = Path.Combine(dir, "piped.raw");
-            // A listener that takes a while to start keeps the first, long sound playing.
-            Helpers.Record(dir, "|sleep 2; cat >> " + recording);
-            Helpers.WriteWav(Path.Combine(dir, "long.wav"), 0x30, 300000);
+            Helpers.Record(dir);
+            Helpers.WriteWav(Path.Combine(dir, "long.wav"), 0x30, longSound);
             Helpers.WriteWav(Path.Combine(dir, "next.wav"), 0x10);
             SoundQueue.SoundQueue queue = new SoundQueue.SoundQueue();
             queue.enQueue(Path.Combine(dir, "long.wav"));
             queue.enQueue(Path.Combine(dir, "next.wav"));
-            Thread.Sleep(500);
+            Thread.Sleep(300);
             queue.cancelAll();
-            Thread.Sleep(4000);
-            byte[] played = File.ReadAllBytes(recording);
-            Assert.Contains((byte)0x30, played);
-            Assert.DoesNotContain((byte)0x10, played);
+            Thread.Sleep(2000);
+            Assert.Equal(new byte[] { 0x30 }, Helpers.Played(dir, 1));
         }
 
         [Fact]
         public void FlightPlaysItsAnnouncementsAndFinishesOnlyAtItsEnd()
         {
             string dir = Helpers.TempDir();
-            for (int i = 1; i <= 8; i++)
+            for (int i = 1; i <= 7; i++)
                 Helpers.WriteWav(Path.Combine(dir, "crew" + i + ".wav"), (byte)i);
-            Helpers.Record(dir, Path.Combine(dir, "rec.raw"));
+            // The final approach call is still playing when the landing comes.
+            Helpers.WriteWav(Path.Combine(dir, "crew8.wav"), 8, longSound);
+            Helpers.Record(dir);
             FSFlight flight = new FSFlight(new Crew("Test", dir));
 
             fly(flight, 14, 0, true, false);     // at the gate
