@@ -11,30 +11,34 @@ namespace Tests
         // A long sound (one that plays for a second) keeps the queue busy while the rest are queued.
         const int longSound = 300000;
 
+        /// <summary>
+        /// Records into a new folder and queues one sound a value, in that order; the first is long.
+        /// </summary>
+        private static SoundQueue.SoundQueue queueSounds(out string dir, params byte[] values)
+        {
+            dir = Helpers.TempDir();
+            Helpers.Record(dir);
+            for (int i = 0; i < values.Length; i++)
+                Helpers.WriteWav(Path.Combine(dir, i + ".wav"), values[i], i == 0 ? longSound : 8000);
+            SoundQueue.SoundQueue queue = new SoundQueue.SoundQueue();
+            for (int i = 0; i < values.Length; i++)
+                queue.enQueue(Path.Combine(dir, i + ".wav"));
+            return queue;
+        }
+
         [Fact]
         public void QueuedFilesAreAllPlayedInOrder()
         {
-            string dir = Helpers.TempDir();
-            Helpers.Record(dir);
-            Helpers.WriteWav(Path.Combine(dir, "1.wav"), 0x30, longSound);
-            Helpers.WriteWav(Path.Combine(dir, "2.wav"), 0x10);
-            Helpers.WriteWav(Path.Combine(dir, "3.wav"), 0x20);
-            SoundQueue.SoundQueue queue = new SoundQueue.SoundQueue();
-            for (int i = 1; i <= 3; i++)
-                queue.enQueue(Path.Combine(dir, i + ".wav"));
+            string dir;
+            queueSounds(out dir, 0x30, 0x10, 0x20);
             Assert.Equal(new byte[] { 0x30, 0x10, 0x20 }, Helpers.Played(dir, 3));
         }
 
         [Fact]
         public void CancelAllStopsTheRest()
         {
-            string dir = Helpers.TempDir();
-            Helpers.Record(dir);
-            Helpers.WriteWav(Path.Combine(dir, "long.wav"), 0x30, longSound);
-            Helpers.WriteWav(Path.Combine(dir, "next.wav"), 0x10);
-            SoundQueue.SoundQueue queue = new SoundQueue.SoundQueue();
-            queue.enQueue(Path.Combine(dir, "long.wav"));
-            queue.enQueue(Path.Combine(dir, "next.wav"));
+            string dir;
+            SoundQueue.SoundQueue queue = queueSounds(out dir, 0x30, 0x10);
             Thread.Sleep(300);
             queue.cancelAll();
             Thread.Sleep(2000);
