@@ -15,6 +15,7 @@ namespace Tests
     public class ModuleTests
     {
         const string gate = "sample Title=Demo Airliner; Plane Latitude=41.29; Plane Longitude=2.07; SIM ON GROUND=1";
+        const string outsideDemo = "text: FS Cabin Crew: Your are outside allowed demo area. FS Cabin Crew will end now. Plase visit http://www.addon-site.example";
         static readonly string[] endFlight = { "menu delete: End flight", "menu delete: Captain: final approach", "menu delete: Captain: turbulence", "menu add: Start flight - English" };
 
         private static string[] fly(params string[] flight)
@@ -55,16 +56,20 @@ namespace Tests
         public void FlightStartsAndEndsFromTheMenuAndOnACrash()
         {
             Helpers.UseTempAppData();
+            // A crash with no flight ends nothing, and a start sends the events only for what the
+            // last sample, taken before the start or not, shows off.
             string[] output = fly(
+                "crash",
                 "menu End flight",
-                "menu Start flight - English",
                 gate + "; Brake Parking Position=1; CABIN SEATBELTS ALERT SWITCH=1",
+                "menu Start flight - English",
+                gate + "; Brake Parking Position=0; CABIN SEATBELTS ALERT SWITCH=0",
                 "menu End flight",
                 "menu Start flight - English",
                 "crash",
                 gate);
             string[] expected = new[] { "menu add: FSCabinCrew Demo", "menu add: Start flight - English", "menu item not found: End flight" }
-                .Concat(started(true)).Concat(endFlight).Concat(started(false)).Concat(endFlight).ToArray();
+                .Concat(started(false)).Concat(endFlight).Concat(started(true)).Concat(endFlight).ToArray();
             Assert.Equal(expected, output);
         }
 
@@ -80,6 +85,11 @@ namespace Tests
                 "pause", "resume",
                 gate.Replace("Demo Airliner", "Other Airliner"));
             Assert.Equal(new[] { "menu add: FSCabinCrew Demo", "menu add: Start flight - English" }.Concat(started(true)).Concat(endFlight), output);
+
+            // A flight ended while paused leaves no pause behind: the next flight's samples count.
+            output = fly("menu Start flight - English", "pause", "resume", "pause", "menu End flight", "menu Start flight - English",
+                gate.Replace("Plane Longitude=2.07", "Plane Longitude=1.9"));
+            Assert.Equal(new[] { outsideDemo }.Concat(endFlight), output.Skip(output.Length - endFlight.Length - 1));
         }
 
         [Fact]
@@ -87,9 +97,7 @@ namespace Tests
         {
             Helpers.UseTempAppData();
             string[] output = fly("menu Start flight - English", gate.Replace("Plane Longitude=2.07", "Plane Longitude=1.9"));
-            Assert.Equal("text: FS Cabin Crew: Your are outside allowed demo area. FS Cabin Crew will end now. Plase visit http://www.addon-site.example",
-                output[output.Length - endFlight.Length - 1]);
-            Assert.Equal(endFlight, output.Skip(output.Length - endFlight.Length));
+            Assert.Equal(new[] { outsideDemo }.Concat(endFlight), output.Skip(output.Length - endFlight.Length - 1));
         }
     }
 }

@@ -72,19 +72,20 @@ namespace FSCabinCrewCore
             if (!File.Exists(dataFile))
                 return getDefaultCrews();
 
-            // A file that fails to parse throws here and the reader is left open, since Close is
-            // only reached on success.
-            TextReader reader = new StreamReader(dataFile);
-            // Deserializing an empty list is valid, so the count check below is what guarantees
-            // callers never get zero crews.
-            List<Crew> crews = (List<Crew>)serializer.Deserialize(reader);
+            // A file that fails to parse throws here; the using block still closes the reader.
+            using (TextReader reader = new StreamReader(dataFile))
+            {
+                // Deserializing an empty list is valid, so the count check below is what guarantees
+                // callers never get zero crews.
+                List<Crew> crews = (List<Crew>)serializer.Deserialize(reader);
 
-            // There were no crews inside the list, so put only the default one
-            if (crews.Count < 1)
-                crews = getDefaultCrews();
+                // There were no crews inside the list, so put only the default one
+                if (crews.Count < 1)
+                    crews = getDefaultCrews();
 
-            reader.Close();
-            return crews;
+                reader.Close();
+                return crews;
+            }
         }
 
         /// <summary>

@@ -181,8 +181,10 @@ namespace fscabincrewmodule
         private void simconnect_OnRecvOpen(SimConnect sender, SIMCONNECT_RECV_OPEN data)
         {           
             createFsMenus();
-            // Polling starts only after the connection is confirmed open, once the menus exist.
+            // Polling starts only after the connection is confirmed open, once the menus exist. It
+            // runs in the background, so it never keeps the process alive after the form is gone.
             statusReader = new Thread(new ThreadStart(getData));
+            statusReader.IsBackground = true;
             statusReader.Start();            
         }
 
@@ -215,9 +217,9 @@ namespace fscabincrewmodule
         // Rep les resposes de la request 1
         private void simconnect_OnRecvSimobjectDataBytype(SimConnect sender, SIMCONNECT_RECV_SIMOBJECT_DATA_BYTYPE data)
         {
-            // Samples arriving while paused or before a start are dropped, so lastTrack keeps the
-            // last value stored during a running flight.
-            if (paused || !started)
+            // Samples arriving while paused are dropped. Before a start they are stored in lastTrack
+            // too, so that startFlight sees the aircraft's current state.
+            if (paused)
             {
                 return;
             }
@@ -287,7 +289,11 @@ namespace fscabincrewmodule
             switch ((EVENTS)recEvent.uEventID)
             {
                 case EVENTS.CRASHED :
-                    endFlight();
+                    // A crash with no flight started has no flight to end.
+                    if (started)
+                    {
+                        endFlight();
+                    }
                     break;
                 case EVENTS.SIM:
                     if (started) {
@@ -399,8 +405,11 @@ namespace fscabincrewmodule
 
         private void endFlight()
         {
-            // Cleared first so that samples arriving during teardown are ignored.
+            // Cleared first so that samples arriving during teardown are ignored. The pause state
+            // is tracked only while a flight is started, so it is reset here for the next one.
             started = false;
+            paused = false;
+            justRestarted = false;
             // ara eliminem el menu flightsim end
             simconnect.MenuDeleteSubItem(EVENTS.MAIN_MENU, EVENTS.MENU_END_FLIGHT);
             simconnect.MenuDeleteSubItem(EVENTS.MAIN_MENU, EVENTS.MENU_CAPTAIN_ANN_FP);

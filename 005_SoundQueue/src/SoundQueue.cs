@@ -9,31 +9,50 @@ namespace SoundQueue
 		
 		private Thread t;
 		/// <summary>
-		/// Static, so every SoundQueue instance shares one pending list.
+		/// Static, so every SoundQueue instance shares one pending list. It is only used under its
+		/// own lock, as the players take files from it while others are queued.
 		/// </summary>
 		private static FiFo<String> files = new FiFo<String>();
+		/// <summary>
+		/// Whether t still takes files from the list. Set under the lock on files, so a file queued
+		/// as the player finds the list empty starts a new one.
+		/// </summary>
+		private bool playing;
 		public SoundQueue()
 		{
 			t = new Thread(runQueue);
 		}
 		public void enQueue(string file)
 		{
-			files.add(file);
-			if (t.ThreadState == ThreadState.Unstarted)
+			lock (files)
 			{
-				t.Start();
-			}else if (t.ThreadState == ThreadState.Stopped)
-			{
-				t = new Thread(runQueue);
-				t.Start();
+				files.add(file);
+				if (t.ThreadState == ThreadState.Unstarted)
+				{
+					t.Start();
+				}else if (!playing)
+				{
+					t = new Thread(runQueue);
+					t.Start();
+				}
+				playing = true;
 			}
 		}
-		private static void runQueue()
+		private void runQueue()
 		{
 			SoundPlayer player = new SoundPlayer();
-			while(files.Count >0)
+			while(true)
 			{
-				string file = files.get();
+				string file;
+				lock (files)
+				{
+					playing = files.Count > 0;
+					if (!playing)
+					{
+						break;
+					}
+					file = files.get();
+				}
 				player.SoundLocation = file;
 				// Errors are swallowed so one unplayable file doesn't stop the remaining ones.
 				try
@@ -47,10 +66,14 @@ namespace SoundQueue
 		}
 		public void cancelAll()
 		{
-			if (t.ThreadState== ThreadState.Running)
+			if (t.IsAlive)
 			{
 				t.Abort();
+			}
+			lock (files)
+			{
 				files.clear();
+				playing = false;
 			}
 		}
 	}
