@@ -405,7 +405,7 @@ namespace fscabincrewmodule
 
         private void endFlight()
         {
-            // Cleared first so that samples arriving during teardown are ignored. The pause state
+            // Cleared first, so that Sim and crash events are ignored from here on. The pause state
             // is tracked only while a flight is started, so it is reset here for the next one.
             started = false;
             paused = false;
@@ -417,7 +417,7 @@ namespace fscabincrewmodule
 
             // create the main fscabincrew menu
             createCrewsMenus();
-            // A crash or a menu end can come with no flight running.
+            // A menu end can come with no flight running.
             if (flight != null)
             {
                 flight.abort();
