@@ -396,9 +396,9 @@ namespace fscabincrewmodule
             }
 
             // add the cancel flight option
-            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "End flight", EVENTS.MENU_END_FLIGHT, (uint)0);
-            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: final approach", EVENTS.MENU_CAPTAIN_ANN_FP, (uint)0);
-            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: turbulence", EVENTS.MENU_CAPTAIN_ANN_TURBULENCE, (uint)0);
+            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "End flight", EVENTS.MENU_END_FLIGHT, 0);
+            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: final approach", EVENTS.MENU_CAPTAIN_ANN_FP, 0);
+            simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Captain: turbulence", EVENTS.MENU_CAPTAIN_ANN_TURBULENCE, 0);
             
             started = true;            
         }
@@ -446,7 +446,7 @@ namespace fscabincrewmodule
             {
                 // The entries differ only by the data value. index must follow the order of crews
                 // so that startFlight picks the chosen crew.
-                simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Start flight - " + crew.Name, EVENTS.MENU_START_FLIGHT, (uint)index);
+                simconnect.MenuAddSubItem(EVENTS.MAIN_MENU, "Start flight - " + crew.Name, EVENTS.MENU_START_FLIGHT, index);
                 index ++;
             }
         }
@@ -487,7 +487,7 @@ namespace fscabincrewmodule
         // Mostra informació a l'AFS, si t és 0 no desapareix mai
         private void mostrarInfoAFS(string missatge, int temps)
         {
-            simconnect.Text(SIMCONNECT_TEXT_TYPE.PRINT_RED, (float)temps, DATA_REQUESTS.REQUEST_TEXT, missatge);
+            simconnect.Text(SIMCONNECT_TEXT_TYPE.PRINT_RED, temps, DATA_REQUESTS.REQUEST_TEXT, missatge);
         }
 
         private Boolean validarDemo(Double lat, Double lon) {
@@ -508,11 +508,11 @@ namespace fscabincrewmodule
         private void posarEstatInicial() {
             // Sends the event only when the last stored sample shows the parking brake released.
             if (!lastTrack.parkingBrakes) {
-                simconnect.TransmitClientEvent(SimConnect.SIMCONNECT_OBJECT_ID_USER, EVENTS.PARKING_BRAKES_ON, (uint)0, GROUP.ID_PRIORITY_STANDARD, SIMCONNECT_EVENT_FLAG.GROUPID_IS_PRIORITY);
+                simconnect.TransmitClientEvent(SimConnect.SIMCONNECT_OBJECT_ID_USER, EVENTS.PARKING_BRAKES_ON, 0, GROUP.ID_PRIORITY_STANDARD, SIMCONNECT_EVENT_FLAG.GROUPID_IS_PRIORITY);
             }
             // Sends the event only when the last stored sample shows the seat belt sign off.
             if (!lastTrack.seatBelts) {
-                simconnect.TransmitClientEvent(SimConnect.SIMCONNECT_OBJECT_ID_USER, EVENTS.SEAT_BELT_ON, (uint)0, GROUP.ID_PRIORITY_STANDARD, SIMCONNECT_EVENT_FLAG.GROUPID_IS_PRIORITY);
+                simconnect.TransmitClientEvent(SimConnect.SIMCONNECT_OBJECT_ID_USER, EVENTS.SEAT_BELT_ON, 0, GROUP.ID_PRIORITY_STANDARD, SIMCONNECT_EVENT_FLAG.GROUPID_IS_PRIORITY);
 
             }
         }
