@@ -83,7 +83,6 @@ namespace FSCabinCrewCore
                 if (crews.Count < 1)
                     crews = getDefaultCrews();
 
-                reader.Close();
                 return crews;
             }
         }
